@@ -61,8 +61,7 @@ namespace GalmeRa.Tests
             return Convert.ToInt32(SQLiteHelper.QueryData("select count(*) from " + table, database).Rows[0][0]);
         }
 
-        [Fact]
-        public void Job1_SaveAndLoadInTheCurrentDirectory()
+        private string InNewCurrentDirectory(Action action)
         {
             string cwd = Path.Combine(folder, "cwd");
             Directory.CreateDirectory(cwd);
@@ -70,17 +69,26 @@ namespace GalmeRa.Tests
             Directory.SetCurrentDirectory(cwd);
             try
             {
-                AssertSame(new AppInfo(), AppInfo.Load());
-
-                AppInfo info = Filled("user1");
-                info.Save();
-                Assert.True(File.Exists(cwd + "\\AppInfo.ast"));
-                AssertSame(info, AppInfo.Load());
+                action();
             }
             finally
             {
                 Directory.SetCurrentDirectory(before);
             }
+            return cwd;
+        }
+
+        [Fact]
+        public void Job1_SaveAndLoadInTheCurrentDirectory()
+        {
+            AppInfo info = Filled("user1");
+            string cwd = InNewCurrentDirectory(() =>
+            {
+                AssertSame(new AppInfo(), AppInfo.Load());
+                info.Save();
+                AssertSame(info, AppInfo.Load());
+            });
+            Assert.True(File.Exists(cwd + "\\AppInfo.ast"));
         }
 
         [Fact]
@@ -123,6 +131,9 @@ namespace GalmeRa.Tests
             Assert.Equal("0", row["issue_result"]);
 
             Assert.Throws<SQLiteException>(() => SQLiteHelper.CreateTable(db));
+
+            string cwd = InNewCurrentDirectory(() => SQLiteHelper.CreateTable());
+            Assert.Equal(columns, Columns("goods", Path.Combine(cwd, "goods.db")));
         }
 
         [Fact]

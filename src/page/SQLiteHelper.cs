@@ -452,7 +452,7 @@ namespace page
 
 
 
-        private static string dataBaseName = "";
+        private static string dataBaseName = "goods.db";
         private static string dataName = "";
 
     }
