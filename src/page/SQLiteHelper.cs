@@ -32,9 +32,8 @@ namespace page
                 strSql.Append("phone NVARCHAR(500),");
                 strSql.Append("cookie NVARCHAR(500)");
                 strSql.Append(")");
-                string sql = strSql.ToString();
                 SQLiteCommand cmd = new SQLiteCommand(strSql.ToString(), conn);
-                int value=cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 cmd.Dispose();
                 conn.Close();
                 conn.Dispose();
@@ -116,9 +115,8 @@ namespace page
                 strSql.Append("is_erShou NVARCHAR(100),");
                 strSql.Append("zhuaQu_state NVARCHAR(100)");
                 strSql.Append(")");
-                string sql = strSql.ToString();
                 SQLiteCommand cmd = new SQLiteCommand(strSql.ToString(), conn);
-                int value=cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 conn.Close();
                 cmd.Dispose();
             }
@@ -199,9 +197,8 @@ namespace page
                 strSql.Append("is_erShou NVARCHAR(100),");
                 strSql.Append("zhuaQu_state NVARCHAR(100)");
                 strSql.Append(")");
-                string sql = strSql.ToString();
                 SQLiteCommand cmd = new SQLiteCommand(strSql.ToString(), conn);
-                int value = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 conn.Close();
                 cmd.Dispose();
             }
@@ -229,9 +226,8 @@ namespace page
                 strSql.Append("save_time NVARCHAR(500),");
                 strSql.Append("state NVARCHAR(500)");
                 strSql.Append(")");
-                string sql = strSql.ToString();
                 SQLiteCommand cmd = new SQLiteCommand(strSql.ToString(), conn);
-                int value = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 conn.Close();
                 cmd.Dispose();
             }
