@@ -416,8 +416,8 @@ namespace page
                     cmd.CommandText = str;
                     if (str.IndexOf("insert") != -1)
                     {
-                        int romotid = Convert.ToInt32(cmd.ExecuteScalar());
-                        listid.Add(romotid);
+                        int rowid = Convert.ToInt32(cmd.ExecuteScalar());
+                        listid.Add(rowid);
                     }
                     else
                     {
