@@ -10,14 +10,14 @@ using Xunit;
 namespace GalmeRa.Tests
 {
     /// <summary>
-    /// one test a job of ../shared/JOBS.md, in its order; one class, as jobs 1 and 4 change the current directory
+    /// one class, as Save(), Load() and CreateTable() use the current directory
     /// </summary>
-    public class JobTests : IDisposable
+    public class GalmeRaTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "galmera-" + Guid.NewGuid().ToString("N"));
         private readonly string db;
 
-        public JobTests()
+        public GalmeRaTests()
         {
             Directory.CreateDirectory(folder);
             db = Path.Combine(folder, "test.db");
@@ -79,7 +79,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job1_SaveAndLoadInTheCurrentDirectory()
+        public void SaveAndLoadInTheCurrentDirectory()
         {
             AppInfo info = Filled("user1");
             string cwd = InNewCurrentDirectory(() =>
@@ -92,7 +92,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job2_SaveAndLoadInANamedFile()
+        public void SaveAndLoadInANamedFile()
         {
             string file = Path.Combine(folder, "named.ast");
             Filled("first").Save(file);
@@ -107,7 +107,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job3_CreateDp_Table()
+        public void CreateDp_Table()
         {
             SQLiteHelper.CreateDp_Table(db);
             SQLiteHelper.CreateDp_Table(db);
@@ -118,7 +118,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job4_CreateTable()
+        public void CreateTable()
         {
             SQLiteHelper.CreateTable(db);
             List<string> columns = Columns("goods", db);
@@ -137,14 +137,14 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job5_CreateMail_Table()
+        public void CreateMail_Table()
         {
             SQLiteHelper.CreateMail_Table(db);
             Assert.Equal(new[] { "id", "title", "xuhao", "save_time", "state" }, Columns("Mail_Info", db));
         }
 
         [Fact]
-        public void Job6_CUDData()
+        public void CUDData()
         {
             SQLiteHelper.CreateMail_Table(db);
             Assert.True(SQLiteHelper.CUDData("insert into Mail_Info(title) values('a')", db));
@@ -156,7 +156,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job7_QueryData()
+        public void QueryData()
         {
             SQLiteHelper.CreateMail_Table(db);
             SQLiteHelper.CUDData("insert into Mail_Info(title, xuhao) values('a', '1')", db);
@@ -172,7 +172,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job8_ExecuteSql()
+        public void ExecuteSql()
         {
             SQLiteHelper.CreateMail_Table(db);
             string insert = "insert into Mail_Info(title) values(@title);select last_insert_rowid()";
@@ -185,7 +185,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job9_QueryTran()
+        public void QueryTran()
         {
             SQLiteHelper.CreateMail_Table(db);
             Assert.True(SQLiteHelper.QueryTran(new List<string> { "insert into Mail_Info(title) values('a')", "insert into Mail_Info(title) values('b')" }, db));
@@ -196,7 +196,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job10_QueryTran_new()
+        public void QueryTran_new()
         {
             SQLiteHelper.CreateMail_Table(db);
             List<int> ids = new List<int>();
@@ -215,7 +215,7 @@ namespace GalmeRa.Tests
         }
 
         [Fact]
-        public void Job11_BuQi_SqliteZiduan_new()
+        public void BuQi_SqliteZiduan_new()
         {
             SQLiteHelper.CreateMail_Table(db);
             SQLiteHelper.BuQi_SqliteZiduan_new(db, "Mail_Info", "remark");
